@@ -8,6 +8,8 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using Velmetor.Utils;
 
+using EventLog = System.Diagnostics.EventLog;
+
 namespace Velmetor.AssemblyLoader
 {
     /// <typeparam name="TBaseClass"> inheriting class must be reference type </typeparam>

@@ -1,4 +1,4 @@
-namespace ServiceReference {
+namespace Velmetor.Engine.ServiceReference {
     
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.Tools.ServiceModel.Svcutil", "2.1.0")]

@@ -36,16 +36,37 @@ namespace Velmetor.Engine
             }
         }
 
+        private ISettingsDatabase _SettingsDatabase;
+        public ISettingsDatabase SettingsDatabase
+        {
+            get
+            {
+                return this._SettingsDatabase;
+            }
+        }
+
+        private IPowerManagement _PowerManagement;
+        public IPowerManagement PowerManagement
+        {
+            get
+            {
+                return this._PowerManagement;
+            }
+        }
+
 
         /// <summary>
-        /// All three members are built once here and never replaced, so every module sees the same
-        /// callbacks, logger and settings for the lifetime of this instance.
+        /// All five members are built once here and never replaced, so every module sees the same
+        /// callbacks, logger, settings, settings database and power management for the lifetime of
+        /// this instance.
         /// </summary>
         public AgentInterfaceImpl(ServerCommunicator serverCommunicator)
         {
             this._ModuleCallbacks = new ModuleCallbacksImpl(serverCommunicator);
             this._Logger = new LoggerImpl();
             this._SettingsClass = new SettingsClassImpl();
+            this._SettingsDatabase = new SettingsDatabaseImpl();
+            this._PowerManagement = new AgentInterface.PowerManagement();
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace Velmetor.Engine
             this.taskManager = new TaskManager(serverCommunicator, moduleManager);
         }
 
-        public override void Start()
+        public override void Start(Action<string>? trustFileAction, bool engineTrusted, bool bootstrapperTrusted)
         {
             Stopwatch startupStopwatch = new Stopwatch();
             startupStopwatch.Start();
@@ -41,7 +41,7 @@ namespace Velmetor.Engine
             // and tasks all use it.
             serverCommunicator.Start();
             heartbeatManager.Start();
-            moduleManager.Start();
+            moduleManager.Start(trustFileAction);
             // The Online heartbeat goes out only after modules are loaded, and before tasks start
             // arriving for them.
             heartbeatManager.SendHeartbeat(Velmetor.Engine.ServiceReference.HeartbeatType.Online);

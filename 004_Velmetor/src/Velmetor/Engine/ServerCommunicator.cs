@@ -228,15 +228,19 @@ namespace Velmetor.Engine
 
             var messageIdentifier = Guid.NewGuid();
             // The hash covers the full normalized text before any compression, not the part that
-            // is actually sent.
-            var hash = Hash.GetHashString(message);
-
-            var notModified = false;
-            string diffBaseHash = null;
+            // is actually sent. An unchanged result that the server is not waiting for is not sent.
+            string hash;
+            bool notModified;
+            string diffBaseHash;
+            lock (lockTaskResultCache)
+            {
+                if (TaskResultCache.GetInstance().Cache(taskId, ref message, out hash, out notModified, out diffBaseHash))
+                    return;
+            }
 
             var taskResult = new TaskResult
                 {
-                    Authentication = new ClientCredentials
+                    Authentication = new ClientAuthentication
                         {
                             CredentialIdentifier = SettingsClass.CredentialIdentifier,
                             ComputerIdentifier = SettingsClass.ComputerIdentifier,

@@ -214,7 +214,8 @@ namespace Velmetor.Engine
 					new SQLiteHelper.DBParameter(ConstantResources.TaskResultCacheParameterNameTaskId, taskId),
 					new SQLiteHelper.DBParameter(ConstantResources.TaskResultCacheParameterNameMessage, message),
 					new SQLiteHelper.DBParameter(ConstantResources.TaskResultCacheParameterNameHash, hash),
-					new SQLiteHelper.DBParameter(ConstantResources.TaskResultCacheParameterNameServerExpectedResponse, serverExpectedResponse)
+					new SQLiteHelper.DBParameter(ConstantResources.TaskResultCacheParameterNameServerExpectedResponse, serverExpectedResponse),
+					new SQLiteHelper.DBParameter(ConstantResources.TaskResultCacheParameterNameDate, DateTime.UtcNow)
 				});
 		}
 
