@@ -156,7 +156,10 @@ def main():
     subprocess.run(["openssl", "req", "-x509", "-newkey", "rsa:2048", "-nodes", "-keyout", key, "-out", cert,
                     "-days", "30", "-subj", "/CN=localhost", "-addext", "subjectAltName=DNS:localhost,IP:127.0.0.1"],
                    check=True, capture_output=True)
-    subprocess.run(["cert-sync", "--user", cert], check=True, capture_output=True)
+    # cert-sync replaces the certificates that it trusted before; when the old one has the same
+    # subject (CN=localhost), the first run leaves Mono's BTLS store empty and the second fills it.
+    for _ in range(2):
+        subprocess.run(["cert-sync", "--user", cert], check=True, capture_output=True)
     server = http.server.ThreadingHTTPServer(("127.0.0.1", port), Handler)
     server.data_dir = data_dir
     context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)

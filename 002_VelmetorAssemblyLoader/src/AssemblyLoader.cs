@@ -301,7 +301,13 @@ namespace Velmetor.AssemblyLoader
         private static AppDomain CreateTempDomain()
         {
             AppDomainSetup tempAppDomainSetup =
-                new AppDomainSetup {ApplicationName = "TempDomain" + AppDomain.CurrentDomain.FriendlyName};
+                new AppDomainSetup
+                {
+                    ApplicationName = "TempDomain" + AppDomain.CurrentDomain.FriendlyName,
+                    // Mono gives a domain without a base the process's folder, where the engine's
+                    // assemblies need not be when the engine runs in a domain of its own.
+                    ApplicationBase = AppDomain.CurrentDomain.BaseDirectory
+                };
             return AppDomain.CreateDomain("TempDomain" + AppDomain.CurrentDomain.FriendlyName,
                 AppDomain.CurrentDomain.Evidence, tempAppDomainSetup);
         }
