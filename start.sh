@@ -13,6 +13,6 @@ rm -f .run/stub/recorded.jsonl
 python3 stubs/webservice_stub.py .run/stub 8443 > .run/stub/address &
 stub=$!
 trap 'kill $stub' EXIT
-until [ -s .run/stub/address ]; do sleep 0.2; done
+until [ -s .run/stub/address ]; do kill -0 $stub; sleep 0.2; done
 export MONO_REGISTRY_PATH="$PWD/settings" MONO_EVENTLOG_TYPE="local:$PWD/.run/eventlog"
 (cd "$out" && mono OOSysEngine.exe)
