@@ -9,7 +9,7 @@ out=004_Velmetor/bin/Debug/net48
 mkdir -p "$out/Modules" .run/stub .run/eventlog
 cp 007_VelmetorExampleModule/bin/Debug/net48/OOSysDriveSpace.dll "$out/Modules/"
 cp stubs/open.json .run/stub/open.json
-rm -f .run/stub/recorded.jsonl
+rm -f .run/stub/recorded.jsonl .run/stub/address
 python3 stubs/webservice_stub.py .run/stub 8443 > .run/stub/address &
 stub=$!
 trap 'kill $stub' EXIT
