@@ -106,6 +106,9 @@ namespace Velmetor.AssemblyLoader
 
         private TBaseClass LoadAssemblyByAssemblyDefinition(AssemblyDefinition assemblyDefinition)
         {
+            // A domain already registered under this name belongs to a loaded plugin and stays.
+            bool hadAppDomain = _appDomains.ContainsKey(assemblyDefinition.Name);
+
             try
             {
                 CreateAppDomain(assemblyDefinition);
@@ -115,7 +118,11 @@ namespace Velmetor.AssemblyLoader
             {
                 // On any failure the half-made domain is unloaded so a retry can add a domain
                 // under the same name.
-                UnLoadAppDomain(assemblyDefinition);
+                if (!hadAppDomain)
+                {
+                    UnLoadAppDomain(assemblyDefinition);
+                }
+
                 throw;
             }
         }
@@ -371,7 +378,7 @@ namespace Velmetor.AssemblyLoader
 
 
             // Each plugin gets its own domain, keyed by Name; a second plugin with the same title
-            // makes the Add below throw.
+            // makes the Add below throw, and its new domain is unloaded again.
             AppDomain appDomain = AppDomain.CreateDomain(appDomainSetup.ApplicationName,
                 AppDomain.CurrentDomain.Evidence, appDomainSetup);
 
@@ -383,7 +390,15 @@ namespace Velmetor.AssemblyLoader
 
             // Domains are keyed by Name, while _assemblies is keyed by the whole struct, including
             // IsLoaded.
-            _appDomains.Add(definition.Name, appDomain);
+            try
+            {
+                _appDomains.Add(definition.Name, appDomain);
+            }
+            catch
+            {
+                AppDomain.Unload(appDomain);
+                throw;
+            }
         }
 
         private TBaseClass InstantiateAssembly(AssemblyDefinition definition)

@@ -40,6 +40,20 @@ namespace Velmetor.Tests
         }
 
         [Fact]
+        public void LoadingAPluginWhoseDomainIsLiveLeavesTheLoadedOneWorking()
+        {
+            var loader = new AssemblyLoader<ModuleBase>();
+            string path = Path.Combine(FolderWith("Modules/OOSysDriveSpace.dll"), "OOSysDriveSpace.dll");
+            loader.LoadAssembly(path);
+            ModuleBase module = Assert.Single(loader.GetAllLoadedAssemblies()).Value;
+
+            Assert.Throws<ArgumentException>(() => loader.LoadAssembly(path));
+
+            Assert.Null(module.Name);
+            loader.UnloadAllAssemblies();
+        }
+
+        [Fact]
         public void AFolderWithoutPluginsAnswersFalse()
         {
             Assert.False(new AssemblyLoader<ModuleBase>().LoadAllAssemblyDefinitions(FolderWith("Velmetor.Tests.dll"), null));
