@@ -124,6 +124,12 @@ namespace Velmetor.Tests
             {
                 return WaitUntilHighAccuracyOrModuleUnloading(timeOutInMilliseconds);
             }
+
+            public WaitUntilHighAccuracyOrModuleUnloadingResult WaitOrCancel(int timeOutInMilliseconds)
+            {
+                var worker = new System.ComponentModel.BackgroundWorker();
+                return WaitUntilHighAccuracyOrModuleUnloadingOrBackgroundWorkerIsCancellationPending(ref worker, timeOutInMilliseconds);
+            }
         }
 
         private static TestModule Initialized(Agent agent)
@@ -165,6 +171,8 @@ namespace Velmetor.Tests
             module.SetHighAccuracy();
             result = module.Wait(5000);
             reason = ModuleBase.WaitUntilHighAccuracyOrModuleUnloadingResult.RETURN_REASON.HIGH_ACCURACY_ON;
+            Assert.Equal((reason, 100), (result.ReturnReason, result.WaitMilliseconds));
+            result = module.WaitOrCancel(5000);
             Assert.Equal((reason, 100), (result.ReturnReason, result.WaitMilliseconds));
 
             module.Unload();

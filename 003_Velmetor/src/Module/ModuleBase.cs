@@ -180,8 +180,11 @@ namespace Velmetor.Module
             // re-initialization.
             this._disposed = false;
 
-            // register unhandled exception handler and enable monitoring
+            // register unhandled exception handler and enable monitoring; a repeated Initialize
+            // keeps one handler and one timer
+            System.AppDomain.CurrentDomain.UnhandledException -= CurrentDomainOnUnhandledException;
             System.AppDomain.CurrentDomain.UnhandledException += CurrentDomainOnUnhandledException;
+            this.performanceTimer?.Dispose();
 
             if (AgentInterface.SettingsClass.DoMonitoring)
             {
@@ -357,7 +360,7 @@ namespace Velmetor.Module
                     return result;
                 }
 
-                if (!didAlreadyHighAccuracy && result.WaitMilliseconds < minWaitBeforeFirstHighAccuracyCheckInMilliseconds) {
+                if (didAlreadyHighAccuracy && result.WaitMilliseconds < minWaitBeforeFirstHighAccuracyCheckInMilliseconds) {
                     Thread.Sleep(stepsInMilliseconds);
                     result.WaitMilliseconds += stepsInMilliseconds;
                     continue;
@@ -407,6 +410,9 @@ namespace Velmetor.Module
                 // told the module is unloaded.
                 this.Stop();
                 this.UnloadedSuccessfull();
+                // Initialize registers the handler and starts the timer again.
+                System.AppDomain.CurrentDomain.UnhandledException -= CurrentDomainOnUnhandledException;
+                this.performanceTimer?.Dispose();
             }
 
             this._disposed = true;
