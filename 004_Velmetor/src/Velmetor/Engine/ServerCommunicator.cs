@@ -66,7 +66,8 @@ namespace Velmetor.Engine
 
         /// <summary>
         /// A new client is built for every call, so callers and the worker threads never share a
-        /// client instance.
+        /// client instance. Each caller aborts its client when the call is done: Abort never
+        /// throws, and a plain HTTP call holds no session that Close would end.
         /// </summary>
         private WebServiceSoapClient GetWebService()
         {
@@ -104,7 +105,15 @@ namespace Velmetor.Engine
                 Logger.Debug(heartbeat);
 
             var service = GetWebService();
-            var response = service.ReportHeartbeat(new ReportHeartbeatRequest { clientVersion = Constants.Version.ToString(), heartbeat = heartbeat });
+            ReportHeartbeatResponse response;
+            try
+            {
+                response = service.ReportHeartbeat(new ReportHeartbeatRequest { clientVersion = Constants.Version.ToString(), heartbeat = heartbeat });
+            }
+            finally
+            {
+                service.Abort();
+            }
 
             if (response != null && response.ReportHeartbeatResult != null)
             {
@@ -152,7 +161,15 @@ namespace Velmetor.Engine
                               };
 
             var service = GetWebService();
-            var response = service.GetTasksAndHighAccuracyModules(new GetTasksAndHighAccuracyModulesRequest1 { clientVersion = Constants.Version.ToString(), request = request });
+            GetTasksAndHighAccuracyModulesResponse1 response;
+            try
+            {
+                response = service.GetTasksAndHighAccuracyModules(new GetTasksAndHighAccuracyModulesRequest1 { clientVersion = Constants.Version.ToString(), request = request });
+            }
+            finally
+            {
+                service.Abort();
+            }
 
             if (response != null && response.GetTasksAndHighAccuracyModulesResult != null)
             {
@@ -515,6 +532,10 @@ namespace Velmetor.Engine
                     Logger.Debug(Serialization.SerializeObjectToJSON(taskStopResult));
                     return false;
                 }
+                finally
+                {
+                    service.Abort();
+                }
                 if (response == null)
                 {
                     Logger.Fatal("response: null");
@@ -570,10 +591,14 @@ namespace Velmetor.Engine
                     Logger.Debug(Serialization.SerializeObjectToJSON(taskResult));
                     return false;
                 }
+                finally
+                {
+                    service.Abort();
+                }
                 if (response == null)
                 {
                     Logger.Fatal("response: null");
-                    serverCommunicator.SendErrorToServer("SendTaskStopResult response: null");
+                    serverCommunicator.SendErrorToServer("SendTaskResult response: null");
                     return false;
                 }
 
