@@ -5,9 +5,9 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 dotnet build Velmetor.slnx -nologo -v q
-out=004_Velmetor/bin/Debug/net48
+out=VelmetorEngine/bin/Debug/net48
 mkdir -p "$out/Modules" .run/stub .run/eventlog
-cp 007_VelmetorExampleModule/bin/Debug/net48/OOSysDriveSpace.dll "$out/Modules/"
+cp VelmetorExampleModule/bin/Debug/net48/OOSysDriveSpace.dll "$out/Modules/"
 cp stubs/open.json .run/stub/open.json
 rm -f .run/stub/recorded.jsonl .run/stub/address
 python3 stubs/webservice_stub.py .run/stub 8443 > .run/stub/address &
