@@ -286,16 +286,14 @@ namespace Velmetor.AssemblyLoader
 
             try
             {
-                AssemblyDefinition temp = GetAssemblyDefinitionFromFile(tempAppDomain, path);
+                assemblyDefinition = GetAssemblyDefinitionFromFile(tempAppDomain, path);
 
-                if (temp.IsEmpty())
+                if (assemblyDefinition.IsEmpty())
                 {
                     // An empty definition becomes FileNotFoundException, which
                     // LoadAllAssemblyDefinitions logs without setting its error flag.
                     throw new FileNotFoundException();
                 }
-
-                assemblyDefinition = temp;
             }
             finally
             {

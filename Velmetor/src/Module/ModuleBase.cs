@@ -260,8 +260,7 @@ namespace Velmetor.Module
         protected void SendResult(int taskId, Object obj)
         {
             // The object is sent as its XML serialization through the string overload.
-            String bla = Serialization.SerializeObjectToXML(obj);
-            SendResult(taskId, bla);
+            SendResult(taskId, Serialization.SerializeObjectToXML(obj));
         }
 
         /// <summary>

@@ -56,8 +56,8 @@ namespace Velmetor.Engine
 
         public override void Stop(bool sendShutdown = true)
         {
-            Stopwatch startupStopwatch = new Stopwatch();
-            startupStopwatch.Start();
+            Stopwatch shutdownStopwatch = new Stopwatch();
+            shutdownStopwatch.Start();
 
             Logger.Info("Engine wird gestoppt!");
             // Event_ThreadRequest is never assigned in this class, so the null-conditional call
@@ -73,7 +73,7 @@ namespace Velmetor.Engine
             heartbeatManager.Stop(sendShutdown);
             serverCommunicator.Stop();
 
-            Logger.Info("Engine ist gestoppt! ({0}ms)", startupStopwatch.ElapsedMilliseconds);
+            Logger.Info("Engine ist gestoppt! ({0}ms)", shutdownStopwatch.ElapsedMilliseconds);
             WriteTo(Constants.GetProgramEventlogSource(), "Engine is stopped!", System.Diagnostics.EventLogEntryType.Information, 0);
         }
 

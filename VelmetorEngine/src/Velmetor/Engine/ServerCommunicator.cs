@@ -301,10 +301,8 @@ namespace Velmetor.Engine
             else
             {
                 taskResult.TotalNumberOfMessageParts = 1;
-                bool isMessageCompressed;
-                string tempMessageCompressed = CompressMessageIfTooLarge(message, out isMessageCompressed);
+                taskResult.MessagePart = CompressMessageIfTooLarge(message, out bool isMessageCompressed);
                 taskResult.IsMessageCompressed = isMessageCompressed;
-                taskResult.MessagePart = tempMessageCompressed;
             }
 
             queueTaskResult.AddToQueue(taskResult);
@@ -315,12 +313,12 @@ namespace Velmetor.Engine
             _SendErrorToServer(Guid.Empty.ToString(), message);
         }
 
-        public void SendErrorToServer(string moduleIdendifier, string message)
+        public void SendErrorToServer(string moduleIdentifier, string message)
         {
-            _SendErrorToServer(moduleIdendifier, message);
+            _SendErrorToServer(moduleIdentifier, message);
         }
 
-        private void _SendErrorToServer(string moduleIdendifier, string message)
+        private void _SendErrorToServer(string moduleIdentifier, string message)
         {
             try
             {

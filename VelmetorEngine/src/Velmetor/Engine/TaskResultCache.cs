@@ -77,11 +77,11 @@ namespace Velmetor.Engine
 			// Line endings are normalized before hashing so that CRLF and LF versions of the same
 			// text get the same hash. The caller also receives the normalized text through the ref
 			// parameter.
-			var testedResultMessage = resultMessage.Replace("\r\n", "\n");
-			resultMessage = testedResultMessage;
+			var normalizedResultMessage = resultMessage.Replace("\r\n", "\n");
+			resultMessage = normalizedResultMessage;
 
 			//compute the hash code of the new message.
-			resultMessageHash = Hash.GetHashString(testedResultMessage);
+			resultMessageHash = Hash.GetHashString(normalizedResultMessage);
 			// A null diff base hash means resultMessage holds full text, not a patch.
 			resultMessageDiffBaseHash = null;
 			resultMessageNotModified = false;
@@ -90,7 +90,7 @@ namespace Velmetor.Engine
 			//if the cached item equals to null, the item is not cached.
 			if (cacheDbItem == null)
 			{
-				InsertEntry(taskId, testedResultMessage, resultMessageHash, false);
+				InsertEntry(taskId, normalizedResultMessage, resultMessageHash, false);
 			}
 			else
 			{
@@ -101,7 +101,7 @@ namespace Velmetor.Engine
 					// An unreadable row is replaced, and false is returned so the full message is
 					// sent.
 					DeleteEntry(taskId);
-					InsertEntry(taskId, testedResultMessage, resultMessageHash, false);
+					InsertEntry(taskId, normalizedResultMessage, resultMessageHash, false);
 					return false;
 				}
 
@@ -143,21 +143,21 @@ namespace Velmetor.Engine
 							// The diff is used only when it is shorter. For example, a 10000-char
 							// result with an 800-char patch is sent as the patch plus its base
 							// hash; a 900-char patch against an 850-char result is not.
-							if (messageDiff.Length < testedResultMessage.Length)
+							if (messageDiff.Length < normalizedResultMessage.Length)
 							{
 								resultMessageDiffBaseHash = cacheObject.Hash;
 								resultMessage = messageDiff;
 							}
 							else
 							{
-								resultMessage = testedResultMessage;
+								resultMessage = normalizedResultMessage;
 							}
 						}
 					}
 
 					// The full normalized text is stored, never the diff, so it can serve as the
 					// base of the next diff.
-					UpdateEntry(cacheObject.TaskId, testedResultMessage, resultMessageHash, false);
+					UpdateEntry(cacheObject.TaskId, normalizedResultMessage, resultMessageHash, false);
 				}
 			}
 			return false;

@@ -115,7 +115,7 @@ namespace Velmetor.Engine.Manager
                 int productCode;
                 // GetProductInfo takes the OS and service pack versions and writes the product
                 // code stored as SKU.
-                NativeMethods.GetProductInfo(osInfo.dwMajorVersion, osInfo.dwMinorVersion, (int)osInfo.wServicePackMajor, (int)osInfo.wServicePackMinor, out productCode);
+                NativeMethods.GetProductInfo(osInfo.dwMajorVersion, osInfo.dwMinorVersion, osInfo.wServicePackMajor, osInfo.wServicePackMinor, out productCode);
                 basicComputerInfos.OperatingSystem.SKU = productCode;
 
                 basicComputerInfos.OperatingSystem.IsPortable = OperatingSystem.IsPortable();
